@@ -1,0 +1,22 @@
+// Stand-in for what Silverlight's markup compiler writes for App.xaml.
+namespace SilverlightApplication1
+{
+    public partial class App : System.Windows.Application
+    {
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/SilverlightApplication1;component/App.xaml", System.UriKind.Relative));
+        }
+    }
+}
