@@ -81,7 +81,7 @@ namespace System.Windows.Ria
 
         public EntitySet<TEntity> GetEntitySet<TEntity>() where TEntity : Entity
         {
-            return (EntitySet<TEntity>)this.entitySets[typeof(TEntity)];
+            return (EntitySet<TEntity>)this.GetEntitySet(typeof(TEntity));
         }
 
         internal EntitySet GetEntitySet(Type entityType)

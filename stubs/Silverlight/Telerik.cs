@@ -26,8 +26,7 @@ namespace Telerik.Windows.Controls
         {
             get
             {
-                object first = this.ItemsSource?.Cast<object>().FirstOrDefault();
-                if (this.columns == null && first != null)
+                if (this.columns == null && this.ItemsSource?.Cast<object>().FirstOrDefault() is object first)
                 {
                     this.columns = first.GetType().GetProperties().Select(property => new GridViewColumn { UniqueName = property.Name }).ToList();
                 }
