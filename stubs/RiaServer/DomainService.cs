@@ -52,7 +52,7 @@ namespace System.Web.DomainServices
                 {
                     context = this.listener.GetContext();
                 }
-                catch (Exception) when (!this.listener.IsListening)
+                catch (Exception ex) when (ex is HttpListenerException or ObjectDisposedException)
                 {
                     return;
                 }
