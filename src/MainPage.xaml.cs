@@ -109,7 +109,7 @@ namespace SilverlightApplication1
                 {
                     // When the async request is complete, add the distinct values to the collection that
                     // will be bound to the RadGridView
-                    collection.AddRange(context.DistinctValues.OfType<DistinctValue>().Select(dv => dv.Value));
+                    collection.AddRange(context.DistinctValues.Select(dv => dv.Value));
                 };
         }
 
