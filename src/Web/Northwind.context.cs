@@ -65,7 +65,7 @@ namespace SilverlightApplication1.Web
         #region Operations
 
         /// <summary>
-        /// Creates a new <see cref="EntityQuery{T}"/> aqnd retrieves an <see cref="EntityList{T}"/> that represents the results
+        /// Creates a new <see cref="EntityQuery{T}"/> and retrieves an <see cref="EntityList{T}"/> that represents the results
         /// of invoking the server-side 'GetCustomers' query method.
         /// </summary>
         /// <returns>An <see cref="EntityQuery{T}"/> that can be loaded to invoke the 'GetCustomers' query method.</returns>
@@ -79,7 +79,7 @@ namespace SilverlightApplication1.Web
         }
 
         /// <summary>
-        /// Creates a new <see cref="EntityQuery{T}"/> aqnd retrieves an <see cref="EntityList{T}"/> that represents the results
+        /// Creates a new <see cref="EntityQuery{T}"/> and retrieves an <see cref="EntityList{T}"/> that represents the results
         /// of invoking the server-side 'GetDistinctValues' query method.
         /// </summary>
         /// <param name="propertyName">The value for the propertyName parameter of the query, or null if the default query parameter value should be used.</param>
@@ -154,7 +154,7 @@ namespace SilverlightApplication1.Web
             /// Completes an asynchronous operation to invoke the 'GetCustomers' query method
             /// defined by the <see cref="NorthwindDomainService"/>.
             /// </summary>
-            /// <param name="result">The result returned from from a complete call to <see cref="BeginGetCustomers"/>.</param>
+            /// <param name="result">The result returned from a complete call to <see cref="BeginGetCustomers"/>.</param>
             /// <returns>An <see cref="QueryResult{Customer}" /> containing the results of the operation.</returns>
             QueryResult<Customer> EndGetCustomers(IAsyncResult result);
     
@@ -174,7 +174,7 @@ namespace SilverlightApplication1.Web
             /// Completes an asynchronous operation to invoke the 'GetDistinctValues' query method
             /// defined by the <see cref="NorthwindDomainService"/>.
             /// </summary>
-            /// <param name="result">The result returned from from a complete call to <see cref="BeginGetDistinctValues"/>.</param>
+            /// <param name="result">The result returned from a complete call to <see cref="BeginGetDistinctValues"/>.</param>
             /// <returns>An <see cref="QueryResult{DistinctValue}" /> containing the results of the operation.</returns>
             QueryResult<DistinctValue> EndGetDistinctValues(IAsyncResult result);
     
